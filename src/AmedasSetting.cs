@@ -253,6 +253,46 @@ namespace AmedasDownloader4Cmd
             return b;
         }
         /// <summary>
+        /// 取得設定の読み込みを行う
+        /// </summary>
+        /// <param name="b">取得設定</param>
+        /// <returns>成否を返す</returns>
+        private bool GetTargetList(ref setting b)
+        {
+            bool hasStart = false, hasStop = false;
+            var targets = new System.Collections.Generic.List<string>();
+            if (System.IO.File.Exists(this.SETTING_LIST))
+            {
+                using(StreamReader sr = new StreamReader(this.SETTING_LIST, System.Text.Encoding.UTF8))
+                {
+                    // "start=2012/03/05", "stop=2012/03/06", "target=47662" の形の行を読み、
+                    // 一致しない行は読み飛ばす。targetはアメダスリストの地点番号と同じ文字列のまま使う。
+                    Regex reg = new Regex(@"^\s*(?<key>start|stop|target)\s*=\s*(?<value>\S+)"
+                                         ,RegexOptions.IgnoreCase);
+                    while(!sr.EndOfStream)
+                    {
+                        var m = reg.Match(sr.ReadLine());
+                        if (!m.Success) continue;
+                        var key = m.Groups["key"].Value.ToLowerInvariant();
+                        var value = m.Groups["value"].Value;
+                        DateTime d;
+                        if (key == "target")
+                            targets.Add(value);
+                        else if (DateTime.TryParseExact(value, "yyyy/M/d", System.Globalization.CultureInfo.InvariantCulture,
+                                                        System.Globalization.DateTimeStyles.None, out d))
+                        {
+                            if (key == "start") { b.startDate = d; hasStart = true; }
+                            else { b.stopDate = d; hasStop = true; }
+                        }
+                    }
+                }
+            }
+            b.targetList = targets.ToArray();
+            if (!(hasStart & hasStop))
+                Console.WriteLine("設定ファイルエラー");
+            return hasStart & hasStop;
+        }
+        /// <summary>
         /// 読み込みを行うメソッド
         /// </summary>
         public AmedasSetting()
