@@ -288,9 +288,10 @@ namespace AmedasDownloader4Cmd
                 }
             }
             b.targetList = targets.ToArray();
-            if (!(hasStart & hasStop))
+            var ok = hasStart & hasStop;
+            if (!ok)
                 Console.WriteLine("設定ファイルエラー");
-            return hasStart & hasStop;
+            return ok;
         }
         /// <summary>
         /// 読み込みを行うメソッド

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using AmedasDownloader4Cmd;
 using Xunit;
 
 // The settings are read from the current folder, which the whole process shares.
@@ -34,6 +33,7 @@ namespace AmedasDownloader4Cmd.Tests
     public class AmedasTests
     {
         internal const string List = "44,47662,Tokyo\n44,0366,Nerima\n";
+        internal const string Ini = "start=2012/03/05\nstop=2012/03/06\ntarget=47662\ntarget=0366\n";
 
         [Fact]
         public void StationAndPrefectureAreReadBackFromThePageAddress()
@@ -63,7 +63,7 @@ namespace AmedasDownloader4Cmd.Tests
         [Fact]
         public void ProcessedOutputIsNamedAfterStationAndDay()
         {
-            using (var folder = new WorkFolder(List, "start=2012/03/05\nstop=2012/03/06\ntarget=47662\ntarget=0366\n"))
+            using (var folder = new WorkFolder(List, Ini))
             {
                 var setting = new AmedasSetting();
                 var day = new DateTime(2012, 3, 5);

@@ -70,7 +70,7 @@ namespace AmedasDownloader4Cmd.Tests
         [Fact]
         public void EachDayAndStationIsFetchedAndSaved()
         {
-            using (var folder = new WorkFolder(AmedasTests.List, "start=2012/03/05\nstop=2012/03/06\ntarget=47662\ntarget=0366\n"))
+            using (var folder = new WorkFolder(AmedasTests.List, AmedasTests.Ini))
             {
                 var asked = Run();
 
