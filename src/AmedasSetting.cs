@@ -311,13 +311,15 @@ namespace AmedasDownloader4Cmd
             if(GetAmedasList(ref hs) & GetTargetList(ref b))
             {
                 _isOpen = true;
+                // A target with no entry in the station list has no prefecture number to build its
+                // address from, so it is left out and the other targets are still downloaded.
+                b.targetList = b.targetList.Where(hs.ContainsKey).ToArray();
                 info = b;
                 this.amedasNode = new Amedas.Node[b.targetList.Length];
                 for (int i = 0; i < amedasNode.Length; i++)
                 {
                     var id = info.targetList[i];
-                    // A target with no entry in the station list gets an empty Node, whose null ID
-                    // leaves the URL and paths incomplete.
+                    // Every target left here is in the station list, so emptyNode is not used.
                     this.amedasNode[i] = (Amedas.Node)(hs[id] ?? emptyNode);
                 }
             }

@@ -38,8 +38,7 @@ namespace AmedasDownloader4Cmd
                         aUrl = Conversions.ToString(amedasSetting.GetURL_10min(d, i));
                         amedas_path = amedasSetting.CreateDirectory4rawHtmls(d, i);
 
-                        WebClient webClient = new WebClient();
-
+                        using (WebClient webClient = new WebClient())
                         // Any network error ends the whole run here, because no exception is
                         // caught.
                         using(System.IO.Stream stream = webClient.OpenRead(aUrl))

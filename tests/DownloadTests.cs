@@ -97,6 +97,18 @@ namespace AmedasDownloader4Cmd.Tests
         }
 
         [Fact]
+        public void ATargetMissingFromTheListIsSkipped()
+        {
+            using (var folder = new WorkFolder(AmedasTests.List, "start=2012/03/05\nstop=2012/03/05\ntarget=99999\ntarget=47662\n"))
+            {
+                var asked = Run();
+
+                Assert.Equal(new[] { "http://www.data.jma.go.jp/obd/stats/etrn/view/10min_s1.php?prec_no=44&block_no=47662&year=2012&month=03&day=05&view=" }, asked);
+                Assert.True(File.Exists(Path.Combine(folder.Path, "Raw HTML/47662_Tokyo/2012/47662_Tokyo_2012_03_05.html")));
+            }
+        }
+
+        [Fact]
         public void AStartAfterTheStopFetchesNothing()
         {
             using (var folder = new WorkFolder(AmedasTests.List, "start=2012/03/06\nstop=2012/03/05\ntarget=47662\ntarget=0366\n"))
