@@ -94,8 +94,7 @@ namespace AmedasDownloader4Cmd
                 precNo = _precNo;
                 // The ID must be all digits or int.Parse throws; IDs below 10000 get the 10min_a1
                 // page and the rest get 10min_s1, so "47662" goes to 10min_s1.
-                int u = int.Parse(_ID);
-                if (u < 10000)
+                if (int.Parse(_ID) < 10000)
                     url_body = "http://www.data.jma.go.jp/obd/stats/etrn/view/10min_a1.php?prec_no=";
                 else
                 {

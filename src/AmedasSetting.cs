@@ -100,7 +100,6 @@ namespace AmedasDownloader4Cmd
         /// <returns>設定が読み込まれていないか要素番号が範囲外の場合は""を返す。それ以外は作成したフォルダまでのパスを返す</returns>
         public string CreateDirectory4rawHtmls(DateTime day, int i)
         {
-            var save_dir = RAW_DATA_SAVE_DIR;
             var amedas_dir = "";
 
             if (this.IsOpen & this.Length > i & i >= 0)
@@ -110,7 +109,7 @@ namespace AmedasDownloader4Cmd
 
                 // The path is "Raw HTML/<ID>_<name>/<year>", so one folder holds a whole year of
                 // pages for a station.
-                string[] s = {save_dir , "/" , node.ID.ToString() , "_" , node.name , "/" ,
+                string[] s = {RAW_DATA_SAVE_DIR , "/" , node.ID.ToString() , "_" , node.name , "/" ,
                           day.Year.ToString()};
 
                 amedas_dir = string.Concat(s);
@@ -131,7 +130,6 @@ namespace AmedasDownloader4Cmd
         /// <returns>設定が読み込まれていないか要素番号が範囲外の場合は""を返す。それ以外は作成したフォルダまでのパスを返す</returns>
         public string CreateDirectory4processedHtmls(DateTime day, int i)
         {
-            var save_dir = PROCESSED_DATA_SAVE_DIR;
             var amedas_dir = "";
 
             if (this.IsOpen & this.Length > i & i >= 0)
@@ -139,7 +137,7 @@ namespace AmedasDownloader4Cmd
                 var node = this.amedasNode[i];
 
                 // The same layout as the raw folder, but under "Processed HTML".
-                string[] s = {save_dir , "/" , node.ID.ToString() , "_" , node.name , "/" ,
+                string[] s = {PROCESSED_DATA_SAVE_DIR , "/" , node.ID.ToString() , "_" , node.name , "/" ,
                           day.Year.ToString()};
 
                 amedas_dir = string.Concat(s);
