@@ -297,7 +297,6 @@ namespace AmedasDownloader4Cmd
         public AmedasSetting()
         {
             //初期化
-            var emptyNode = new Amedas.Node();
             this._isOpen = false;
             Hashtable hs = new Hashtable();
             
@@ -317,8 +316,7 @@ namespace AmedasDownloader4Cmd
                 for (int i = 0; i < amedasNode.Length; i++)
                 {
                     var id = info.targetList[i];
-                    // Every target left here is in the station list, so emptyNode is not used.
-                    this.amedasNode[i] = (Amedas.Node)(hs[id] ?? emptyNode);
+                    this.amedasNode[i] = (Amedas.Node)hs[id];
                 }
             }
         }
